@@ -86,7 +86,7 @@ public class DRGameController : XRGameController
         XRGameFeature.OnFeaturePassed = FeaturePassed;
         featurePaused=false;
         featuring=false;
-        level.Networkmoving=true;
+        level.moving=true;
         if(currentDragon)
             Destroy(currentDragon);
         dragonLevel=0;
@@ -114,14 +114,14 @@ public class DRGameController : XRGameController
         {
             nextDragon.GetComponent<XRMonster>().OnEntityDied += Dragon_OnEntityDied;
         }
-        level.Networkmoving=dragonPrefab[dragonLevel].move;
+        level.moving=dragonPrefab[dragonLevel].move;
         NetworkServer.Spawn(nextDragon);
 
 
         // The RPC is sent only when this instance is not also a client; the local call below runs
         // either way.
         if(!isClient){
-            CallRpcPlayDragonAnimation(nextDragon.GetComponent<NetworkIdentity>());
+            RpcPlayDragonAnimation(nextDragon.GetComponent<NetworkIdentity>());
         }
         PlayDragonAnimation(nextDragon);
         dragonLevel++;
@@ -135,7 +135,7 @@ public class DRGameController : XRGameController
 
     protected override IEnumerator OnGameOver()
     {
-        level.Networkmoving = false;
+        level.moving = false;
         gameOver=true;
         Started=false;
         yield return new WaitForSeconds(1);
@@ -152,7 +152,7 @@ public class DRGameController : XRGameController
         if(Input.GetKeyDown(KeyCode.F3)){
             foreach(var user in FindObjectsOfType<XRNetworkFighter>())
             {
-                user.CallRpcClearUI();
+                user.RpcClearUI();
             }
             StartGame();
         }
@@ -165,7 +165,7 @@ public class DRGameController : XRGameController
         if(featurePaused){
             if(!warning){
             warning=true;
-            CallRpcFireballsWarning();
+            RpcFireballsWarning();
             }
         }else{
             warning=false;
@@ -201,8 +201,8 @@ public class DRGameController : XRGameController
         gf.move = lastFeature.move;
         gf.obj = fobj;
         generatedFeatures[fobj] = gf;
-        lastFeature.NetworkstartTime=Time.time;
-        lastFeature.NetworkstartPosition=lastFeature.transform.position;
+        lastFeature.startTime=Time.time;
+        lastFeature.startPosition=lastFeature.transform.position;
         NetworkServer.Spawn(fobj);
 
         // A moving feature blocks new ones until it reports passing; a static one starts the
@@ -244,7 +244,7 @@ public class DRGameController : XRGameController
             Destroy(featureKV.Value.obj);
         }
         generatedFeatures.Clear();
-        level.Networkmoving=false;
+        level.moving=false;
         featurePaused=false;
         // nextDragon still refers to the dragon that just died, because NextDragon has not run
         // yet. It is removed 2 seconds before its successor spawns.

@@ -126,10 +126,11 @@ public class SVControlHost : MonoBehaviour {
     /// Runs on a thread-pool thread; it must not touch Unity objects directly.
     /// </summary>
     public void DoAcceptTcpClientCallback(IAsyncResult ar) {
+        TcpListener listener = (TcpListener)ar.AsyncState;
+        // OnDestroy stops the listener, which still completes the pending accept with an error.
+        try { client = listener.EndAcceptTcpClient(ar); } catch (ObjectDisposedException) { return; }
         connected = true;
         close = true;
-        TcpListener listener = (TcpListener)ar.AsyncState;
-        client = listener.EndAcceptTcpClient(ar);
         networkStream = client.GetStream();
     }
 

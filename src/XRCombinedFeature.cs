@@ -79,7 +79,7 @@ public class XRCombinedFeature : XRGameFeature
 
         if (xm)
         {
-            Enermy.Skill skill = new Enermy.Skill();
+            Skill skill = new Skill();
             skill.damage = damage;
 
             xm.GetDamage(skill);

@@ -70,7 +70,7 @@ public abstract class XRGameController : NetworkBehaviour {
         if (players.Count == 0)
         {
             StartCoroutine(OnGameOver());
-            CallRpcGameFailed();
+            RpcGameFailed();
         }
     }
 
@@ -88,7 +88,7 @@ public abstract class XRGameController : NetworkBehaviour {
     protected void GameVictory()
     {
         StartCoroutine(OnGameOver());
-        CallRpcGameVictory();
+        RpcGameVictory();
     }
 
     [ClientRpc]

@@ -77,7 +77,7 @@ public class XRMonster : XRDamageEntity
 	public void Reset()
 	{
 		died = false;
-		NetworkcurrentHp = maxHp;
+		currentHp = maxHp;
 	}
 
 	public Action<XRMonster> OnEntityDied { get; set; }
@@ -156,7 +156,7 @@ public class XRMonster : XRDamageEntity
 		
 		// The host plays locally and the RPC skips the server, so the host never plays it twice.
 		LocalPlayAnimation(s.name);
-		CallRpcPlayAnimation(s.name);
+		RpcPlayAnimation(s.name);
 		
 		// During the cast the skill's stable value sets how hard a hit must be to interrupt.
 		CurrentStable = s.stable;
@@ -174,7 +174,7 @@ public class XRMonster : XRDamageEntity
 		if(s.prefab)
 		{
 			LocalCastSkillObject(s.name, s.initialPosition.position, s.initialPosition.forward, s.initialPosition.rotation);
-			CallRpcCastSkillObject(s.name, s.initialPosition.position, s.initialPosition.forward, s.initialPosition.rotation);
+			RpcCastSkillObject(s.name, s.initialPosition.position, s.initialPosition.forward, s.initialPosition.rotation);
 		}
 
 		// wait for the animator to goes back to normal.
@@ -285,7 +285,7 @@ public class XRMonster : XRDamageEntity
 				{
 					LocalDie();
 				}
-				CallRpcDie();
+				RpcDie();
 			}
 		}
 		else if(skill.power > CurrentStable)

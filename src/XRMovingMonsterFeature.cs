@@ -1,5 +1,4 @@
 using UnityEngine;
-using Zealot.Common;
 using ROK;
 using UnityEngine.Networking;
 

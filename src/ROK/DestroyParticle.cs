@@ -1,0 +1,15 @@
+using UnityEngine;
+
+namespace ROK
+{
+	/// <summary>
+	/// Destroys its object.
+	/// </summary>
+	public class DestroyParticle : MonoBehaviour
+	{
+		void Start()
+		{
+			Destroy(gameObject);
+		}
+	}
+}
