@@ -70,7 +70,8 @@ public class ZCZombieSpawner : XRGameController {
         // happens in OnStartServer.
         if (Input.GetKeyDown(KeyCode.N))
         {
-            foreach (var zombie in existZombies)
+            // A copy, because a zombie that dies here leaves existZombies at once.
+            foreach (var zombie in new List<GameObject>(existZombies))
             {
                 zombie.GetComponent<ZCZombie>().GetHit(200, Vector3.zero, Vector3.forward);
             }
