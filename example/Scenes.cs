@@ -274,7 +274,7 @@ public static class Scenes
         game.dragonPosition.rotation = Quaternion.Euler(0, 180, 0);
         var zone = Obj("DamageZone", game.dragonPosition);
         Sphere(zone, 2, 0, true);
-        zone.AddComponent<XRConstantDamage>();
+        zone.AddComponent<XRConstantDamage>().interval = 1;
 
         GameObject Dragon(string name, float hp)
         {
@@ -301,8 +301,8 @@ public static class Scenes
         }
         game.dragonPrefab = new[]
         {
-            new DRGameController.DragonSettings { prefab = Dragon("RedDragon", 6), move = true, featureInterval = 1 },
-            new DRGameController.DragonSettings { prefab = Dragon("BlackDragon", 8), move = true },
+            new DRGameController.DragonSettings { prefab = Dragon("RedDragon", 12), move = true, featureInterval = 1 },
+            new DRGameController.DragonSettings { prefab = Dragon("BlackDragon", 16), move = true },
         };
 
         var obstacle = Prefab("Obstacle");

@@ -74,7 +74,8 @@ public class DRGameController : XRGameController
     /// </summary>
     void PlayDragonAnimation(GameObject dragon)
     {
-        GameObject dragonObj = Instantiate(dragonInit);
+        // Made at dragonPosition, as parenting keeps the world pose.
+        GameObject dragonObj = Instantiate(dragonInit, dragonPosition.position, dragonPosition.rotation) as GameObject;
         dragonObj.transform.parent = dragonPosition;
         dragon.transform.parent = dragonObj.transform;
         dragon.transform.localPosition=Vector3.zero;

@@ -70,10 +70,12 @@ public class ZCZombieSpawner : XRGameController {
         // happens in OnStartServer.
         if (Input.GetKeyDown(KeyCode.N))
         {
-            // A copy, because a zombie that dies here leaves existZombies at once.
+            // A copy, because a zombie that dies here leaves existZombies at once. A death ball that
+            // was shot is removed without dying, so it stays registered and is skipped.
             foreach (var zombie in new List<GameObject>(existZombies))
             {
-                zombie.GetComponent<ZCZombie>().GetHit(200, Vector3.zero, Vector3.forward);
+                if (zombie && zombie.GetComponent<ZCZombie>())
+                    zombie.GetComponent<ZCZombie>().GetHit(200, Vector3.zero, Vector3.forward);
             }
         }
 

@@ -257,7 +257,7 @@ namespace UnityEngine
                     foreach (var e in l) list.Add(CopyValue(e, map));
                     return list;
             }
-            if (!v.GetType().IsValueType && v.GetType().IsDefined(typeof(SerializableAttribute), false))
+            if (v is not string && !v.GetType().IsValueType && v.GetType().IsDefined(typeof(SerializableAttribute), false))
             {
                 var copy = Activator.CreateInstance(v.GetType(), true);
                 CopyFields(v, copy, map);
