@@ -152,6 +152,7 @@ public static class Scenes
         for (int i = 0; i < gun.magazineSize; i++) Obj("Round" + i, hud.bulletParent.transform).AddComponent<Image>();
         hud.spareBullets = Label("Spare", ui, "");
 
+        Obj("Ground", null, 0, -0.5f).AddComponent<BoxCollider>().size = new Vector3(40, 1, 40);
         var game = Obj("Game");
         game.AddComponent<AudioSource>();
         game.AddComponent<Jukebox>().clips = new[] { Clip("Game"), Clip("Boss"), Clip("Win"), Clip("Fail") };
