@@ -44,4 +44,5 @@ public abstract class Play : IDisposable
     }
 
     protected static Skill Hit(float damage, int power = 0) => new Skill { damage = damage, power = power };
+    protected static float Angle(Vector3 a, Vector3 b) => (float)(System.Math.Acos(System.Math.Clamp(Vector3.Dot(a.normalized, b.normalized), -1, 1)) * 180 / System.Math.PI);
 }
