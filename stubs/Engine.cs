@@ -219,7 +219,6 @@ namespace UnityEngine
             foreach (var c in src.components.Where(c => c is not Transform))
             {
                 var n = (Component)Activator.CreateInstance(c.GetType(), true);
-                n.name = c.name;
                 g.Attach(n);
                 map[c] = n;
             }

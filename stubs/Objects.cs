@@ -9,8 +9,9 @@ namespace UnityEngine
 {
     public class Object
     {
-        public string name = "";
+        string nameField = "";
         internal bool destroyed;
+        public virtual string name { get => nameField; set => nameField = value; }
 
         public static implicit operator bool(Object o) => o is not null && !o.destroyed;
         public static bool operator ==(Object a, Object b) { bool x = a, y = b; return x || y ? ReferenceEquals(a, b) : true; }
@@ -98,6 +99,7 @@ namespace UnityEngine
         internal bool awoken;
         public GameObject gameObject => owner;
         public Transform transform => owner.transform;
+        public override string name { get => owner.name; set => owner.name = value; }
         public T GetComponent<T>() => owner.GetComponent<T>();
         public T[] GetComponents<T>() => owner.GetComponents<T>();
         public T GetComponentInChildren<T>() => owner.GetComponentInChildren<T>();
