@@ -109,6 +109,7 @@ public static class Scenes
         shooter.hand.gameObject.AddComponent<SteamVR_TrackedController>();
         shooter.hand.gameObject.AddComponent<SteamVR_TrackedObject>();
         shooter.hand.gameObject.AddComponent<ZCControllerLocator>();
+        shooter.hand.gameObject.AddComponent<SVNetworkPosition>();
 
         var gun = Obj("Gun", shooter.hand).AddComponent<ZCGun>();
         gun.gameObject.AddComponent<Animator>();
