@@ -33,6 +33,8 @@ public class SVControlHost : MonoBehaviour {
     /// </summary>
     void Start() {
         if (instance) {
+            // Destroy waits for the end of the frame; until then this copy must not Update.
+            enabled = false;
             Destroy(gameObject);
             return;
         }
