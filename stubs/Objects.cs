@@ -83,7 +83,7 @@ namespace UnityEngine
         public T[] GetComponents<T>() => Live.OfType<T>().ToArray();
         public T GetComponentInChildren<T>() => GetComponentsInChildren<T>().FirstOrDefault();
         public T[] GetComponentsInChildren<T>() =>
-            Subtree().Where(g => g.activeInHierarchy || g.IsPrefab && g.active).SelectMany(g => g.Live).OfType<T>().ToArray();
+            Subtree().Where(g => g.activeInHierarchy).SelectMany(g => g.Live).OfType<T>().ToArray();
         public T GetComponentInParent<T>() => GetComponentsInParent<T>().FirstOrDefault();
         public T[] GetComponentsInParent<T>()
         {
