@@ -22,7 +22,7 @@ public static class Host
         Vector3 V() => new Vector3(F(1), F(2), F(3));
         switch (p[0])
         {
-            case "key": Input.PressKey(Enum.Parse<KeyCode>(p[1])); break;
+            case "key": if (!Enum.TryParse(p[1], out KeyCode key)) goto default; Input.PressKey(key); break;
             case "click": Input.SetMouseButton(true); Engine.Step(); Input.SetMouseButton(false); break;
             case "down": Input.SetMouseButton(true); break;
             case "up": Input.SetMouseButton(false); break;

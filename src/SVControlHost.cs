@@ -129,8 +129,8 @@ public class SVControlHost : MonoBehaviour {
     /// </summary>
     public void DoAcceptTcpClientCallback(IAsyncResult ar) {
         TcpListener listener = (TcpListener)ar.AsyncState;
-        // OnDestroy stops the listener, which still completes the pending accept with an error.
-        try { client = listener.EndAcceptTcpClient(ar); } catch (ObjectDisposedException) { return; }
+        // OnDestroy stops the listener, which still completes the pending accept with either error.
+        try { client = listener.EndAcceptTcpClient(ar); } catch (Exception e) when (e is ObjectDisposedException || e is SocketException) { return; }
         connected = true;
         close = true;
         networkStream = client.GetStream();

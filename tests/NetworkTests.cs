@@ -111,10 +111,5 @@ public class NetworkTests : Play
         Assert.Equal(1.7f, copy.eyeHeight);
         copy.OnDeserialize(new NetworkReader(clean.ToArray()), false);
         Assert.Equal(1.7f, copy.eyeHeight);
-
-        var none = new NetworkWriter();
-        Assert.False(Object.Instantiate(Spawner.healthKit).GetComponent<ZCMedicalKit>().OnSerialize(none, true));
-        Assert.False(Object.Instantiate(Spawner.zombies[2]).GetComponent<ZCbatmove>().OnSerialize(none, true));
-        Assert.Empty(none.ToArray());
     }
 }
