@@ -25,9 +25,8 @@ public class ZCDeathBallRoot : XRSkillObject
 		for(int i = 0; i < count; i++)
 		{
 			GameObject ball = Instantiate(ballPrefab);
-			// Integer division: 360 / 5 = 72 degrees apart, so with count above number the extra
-			// balls wrap past the circle and overlap earlier ones.
-			float angle = offset + 360 / number * i;
+			// Evenly spaced around the ring: 5 balls are 72 degrees apart.
+			float angle = offset + 360f / count * i;
 			// A ring of radius 1 one unit ahead, lying in the root's up/right plane.
 			ball.GetComponent<ZCDeathBall>().targetPosition = transform.position + transform.forward + Mathf.Sin(angle * Mathf.Deg2Rad) * transform.up + Mathf.Cos(angle * Mathf.Deg2Rad) * transform.right;
 			ball.transform.position = transform.position;

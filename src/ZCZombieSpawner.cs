@@ -217,6 +217,8 @@ public class ZCZombieSpawner : XRGameController {
 
     protected override IEnumerator OnGameOver()
     {
+        gameOver = true;
+        Started = false;
         int total = 0;
         foreach(int i in waveNumbers)
         {

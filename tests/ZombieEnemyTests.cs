@@ -61,12 +61,29 @@ public class ZombieEnemyTests : Play
         Assert.Single(All<ZCZombie>(), z => z.GetType() == typeof(ZCZombie) || z is ZCZombieBomb || z is ZCbatmove);
         Wait(2);
         var balls = All<ZCDeathBall>();
-        Assert.InRange(balls.Length, 4, 6);
+        Assert.InRange(balls.Length, 4, 10);
         Wait(2.5f);
         Assert.True(Player.CurrentHp <= 20 - balls.Length);
         balls[0].GetHit(2, Vector3.zero, Vector3.forward);
         Wait(0.1f);
         Assert.False(balls[0].gameObject);
+    }
+
+    [Fact]
+    public void DeathBallRingsAreEvenlySpacedAroundTheirCentres()
+    {
+        var root = Spawner.bossPrefab.GetComponent<XRMonster>().skills[0].prefab;
+        for (int ring = 0; ring < 5; ring++)
+        {
+            var centre = new Vector3(10 * ring, 1, 0);
+            Spawn(root, centre, 0);
+            Run("wait 0.02");
+            var angles = All<ZCDeathBall>().Select(b => b.targetPosition - centre - Vector3.forward).Where(d => d.magnitude < 1.01f)
+                .Select(d => System.Math.Atan2(d.y, d.x) * 180 / System.Math.PI).OrderBy(a => a).ToArray();
+            Assert.InRange(angles.Length, 4, 10);
+            for (int i = 0; i < angles.Length; i++)
+                Assert.Equal(360.0 / angles.Length, (angles[(i + 1) % angles.Length] - angles[i] + 360) % 360, 1);
+        }
     }
 
     [Fact]

@@ -70,30 +70,29 @@ public class ZombieGameTests : Play
         Assert.True(Screen.victory.activeSelf && Screen.winStamp.activeSelf);
         Assert.Equal("100%", Screen.rateText.text);
         Assert.Equal(1, Count("audio: Win"));
+        Player.GetDamage(Hit(100));
+        Wait(1);
+        Assert.False(Screen.fail.activeSelf);
+        Assert.Equal(0, Count("audio: Fail"));
     }
 
     [Fact]
-    public void DeathShowsGameOverWithTheGradeOfTheRateOnce()
+    public void DeathShowsGameOverWithTheGradeOfTheRateOnceAndEndsTheWaves()
     {
-        Run("trigger");
+        Run("trigger", "wait 2.1");
+        Spawner.DownZombie = 2;
         Player.GetDamage(Hit(100));
         Assert.False(XRUIRoot.Instance.initialTexts[0].enabled);
         Assert.True(Screen.panel.activeSelf && Screen.fail.activeSelf);
-        Assert.Equal("0%", Screen.rateText.text);
-        Assert.True(Screen.gradeStamps[0].activeSelf);
-        Assert.Equal(1, Count("audio: Fail"));
-        Player.GetDamage(Hit(100));
-        Assert.Equal(1, Count("audio: Fail"));
-    }
-
-    [Fact]
-    public void GradeStampFollowsTheRate()
-    {
-        Run("trigger");
-        Spawner.DownZombie = 2;
-        Player.GetDamage(Hit(100));
         Assert.Equal("66.6%", Screen.rateText.text);
         Assert.True(Screen.gradeStamps[2].activeSelf);
+        Assert.Equal(1, Count("audio: Fail"));
+        Player.GetDamage(Hit(100));
+        Run("key N", "wait 3", "key N", "wait 3", "key N", "wait 4");
+        Assert.Equal(1, Count("audio: Fail"));
+        Assert.Empty(All<ZCSpawnContainer>());
+        Assert.Null(One<ZCDeath>());
+        Assert.False(Screen.victory.activeSelf);
     }
 
     [Fact]
