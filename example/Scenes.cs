@@ -51,10 +51,11 @@ public static class Scenes
         return g;
     }
 
-    static Skill Skill(string name, GameObject prefab, Transform from, float damage, float delay = 0.2f, int power = 0) =>
-        new Skill { name = name, prefab = prefab, initialPosition = from, damage = damage, delay = delay, power = power };
+    static Skill Skill(string name, GameObject prefab, Transform from, float damage, float delay = 0.2f, int power = 0, int stable = 0) =>
+        new Skill { name = name, prefab = prefab, initialPosition = from, damage = damage, delay = delay, power = power, stable = stable };
 
     static int Player => 1 << LayerMask.NameToLayer("Player");
+    static int Dragons => LayerMask.NameToLayer("Dragon");
 
     /// <summary>Network, phone host with its QR code, the player rig and the spectator camera.</summary>
     static XRNetworkFighter Common(out GameObject spectator, out Transform ui)
@@ -271,16 +272,25 @@ public static class Scenes
         game.level = level;
         game.featureInterval = 2;
         game.featureGenerateDistance = 40;
-        game.dragonInit = Prefab("DragonInit");
         game.dragonPosition = Obj("DragonPosition", null, 0, 4, 30).transform;
         game.dragonPosition.rotation = Quaternion.Euler(0, 180, 0);
-        var zone = Obj("DamageZone", game.dragonPosition);
+        // The wrapper's own pose puts each dragon at dragonPosition, facing the player.
+        game.dragonInit = Prefab("DragonInit");
+        game.dragonInit.transform.position = game.dragonPosition.position;
+        game.dragonInit.transform.rotation = game.dragonPosition.rotation;
+        // The player wears the dragons down: every 2 s a hit at dragonPosition on their layer, which
+        // a monster's swipe (power 2) does not break off.
+        player.GetComponent<XRMonster>().skills = new[] { Skill("wear", Hitter("DragonHit", 1, 1 << Dragons), game.dragonPosition, 3, stable: 2) };
+        player.AddComponent<XRMonsterController>().skills = new[] { new XRMonsterController.WeightedSkill { name = "wear", interval = 2 } };
+        // On the monster features' way in, clear of the dragons.
+        var zone = Obj("DamageZone", null, 0, 2.5f, 26);
         Sphere(zone, 2, 0, true);
-        zone.AddComponent<XRConstantDamage>().interval = 1;
+        zone.AddComponent<XRConstantDamage>().interval = 0.1f;
 
         GameObject Dragon(string name, float hp)
         {
             var g = Prefab(name);
+            g.layer = Dragons;
             Sphere(g, 1);
             g.AddComponent<Animator>();
             g.AddComponent<XRMonster>().maxHp = hp;
@@ -341,10 +351,10 @@ public static class Scenes
             m.maxHp = 10;
             m.stable = 1;
             var from = Obj("SkillPoint", g.transform, 0, -2, skillZ).transform;
-            m.skills = new[] { Skill("swipe", Hitter("Swipe", 1.5f, -1), from, 1, 0.2f, 2) };
+            m.skills = new[] { Skill("swipe", Hitter("Swipe", 1.5f, -1), from, 3, 0.2f, 2) };
             var controller = g.AddComponent<TController>();
             controller.enabled = false;
-            controller.skills = new[] { new XRMonsterController.WeightedSkill { name = "swipe", interval = 2 } };
+            controller.skills = new[] { new XRMonsterController.WeightedSkill { name = "swipe", interval = 1 } };
             var f = g.AddComponent<TFeature>();
             f.move = true;
             return g;

@@ -74,8 +74,7 @@ public class DRGameController : XRGameController
     /// </summary>
     void PlayDragonAnimation(GameObject dragon)
     {
-        // Made at dragonPosition, as parenting keeps the world pose.
-        GameObject dragonObj = Instantiate(dragonInit, dragonPosition.position, dragonPosition.rotation) as GameObject;
+        GameObject dragonObj = Instantiate(dragonInit);
         dragonObj.transform.parent = dragonPosition;
         dragon.transform.parent = dragonObj.transform;
         dragon.transform.localPosition=Vector3.zero;
@@ -97,7 +96,7 @@ public class DRGameController : XRGameController
     {
         // dragonLevel indexes the dragon being spawned and is incremented only at the end, so it
         // must be below dragonPrefab.Length here.
-        nextDragon= Instantiate(dragonPrefab[dragonLevel].prefab);
+        currentDragon = nextDragon= Instantiate(dragonPrefab[dragonLevel].prefab);
         nextDragon.transform.position = dragonPosition.position;
         nextDragon.transform.rotation = dragonPosition.rotation;
         deltaFeatureInterval = dragonPrefab[dragonLevel].featureInterval;

@@ -7,7 +7,7 @@ public class DragonGameTests : Play
     public DragonGameTests() : base(Scenes.Dragon)
     {
         foreach (var d in Game.dragonPrefab) d.prefab.GetComponent<XRBeamDragonController>().interval = 1000;
-        One<XRConstantDamage>().interval = 1000;
+        One<XRMonsterController>().enabled = false;
     }
 
     static DRGameController Game => (DRGameController)XRGameController.Instance;
@@ -29,6 +29,7 @@ public class DragonGameTests : Play
         var dragon = One<XRBeamDragonController>().transform;
         Assert.Equal("DragonInit(Clone)", dragon.parent.name);
         Assert.Equal(Game.dragonPosition.position, dragon.position);
+        Assert.True(Angle(dragon.forward, -Vector3.forward) < 1);
         Wait(2);
         Assert.NotSame(last, Level.LastLevel);
         Assert.False(oldest);
@@ -36,28 +37,22 @@ public class DragonGameTests : Play
     }
 
     [Fact]
-    public void StaticFeaturesComeEveryIntervalWhileAMovingOneHoldsTheNextUntilItGoes()
+    public void StaticFeaturesComeEveryIntervalWhileAMovingOneHoldsTheNextUntilItPassesAndGoesFiveSecondsLater()
     {
-        Only("Obstacle");
+        Only("Obstacle", "Ogre");
+        Game.features[0].repeatAfter = 2;
+        Game.features[1].current = 2;
         Run("key F3", "wait 3.1");
         var obstacle = One<XRObstacleFeature>();
         Assert.InRange(obstacle.transform.position.z, 38, 40);
         Wait(3);
-        Assert.Equal(2, All<XRObstacleFeature>().Length);
         Assert.InRange(obstacle.transform.position.z, 8, 10);
-    }
-
-    [Fact]
-    public void AMovingFeatureHoldsTheNextUntilItPassesAndIsRemovedFiveSecondsLater()
-    {
-        Only("Ogre");
-        Run("key F3", "wait 3.1");
         var ogre = One<XRMonsterFeature>();
         Wait(6);
-        Assert.Single(All<XRMonsterFeature>());
+        Assert.Empty(All<XRObstacleFeature>());
         ogre.GetComponent<XRMonster>().GetDamage(Hit(100));
         Wait(3.1f);
-        Assert.NotSame(ogre, One<XRMonsterFeature>());
+        Assert.NotNull(One<XRObstacleFeature>());
         Wait(2);
         Assert.False(ogre.gameObject);
     }
@@ -103,7 +98,7 @@ public class DragonGameTests : Play
     }
 
     [Fact]
-    public void DragonsComeInTurnAndTheLastOnesDeathIsVictory()
+    public void DragonsComeInTurnTheLastOnesDeathIsVictoryAndF3StartsAfresh()
     {
         Run("key F3", "wait 3.1");
         var red = One<XRBeamDragonController>().gameObject;
@@ -122,6 +117,10 @@ public class DragonGameTests : Play
         Assert.False(XRUIRoot.Instance.gameOver.victory.activeSelf);
         Wait(0.2f);
         Assert.True(XRUIRoot.Instance.gameOver.victory.activeSelf);
+        Run("key F3");
+        Assert.False(XRUIRoot.Instance.gameOver.victory.activeSelf || black);
+        Assert.StartsWith("RedDragon", Assert.Single(All<XRBeamDragonController>()).name);
+        Assert.Empty(All<XRGameFeature>());
     }
 
     [Fact]

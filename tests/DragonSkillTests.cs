@@ -12,6 +12,32 @@ public class DragonSkillTests : Play
     {
         Game.features = Game.features.Where(f => f.feature.name == name).ToArray();
         foreach (var d in Game.dragonPrefab) d.prefab.GetComponent<XRBeamDragonController>().interval = 1000;
+        One<XRMonsterController>().enabled = false;
+    }
+
+    [Fact]
+    public void WaitingLosesTheDefeatStaysAndF3BringsOneFreshDragonThePlayerWearsDown()
+    {
+        Run("key F3", "wait 30");
+        Assert.True(XRUIRoot.Instance.gameOver.fail.activeSelf);
+        var dragon = Assert.Single(All<XRBeamDragonController>()).GetComponent<XRMonster>();
+        float hp = dragon.CurrentHp;
+        Wait(20);
+        Assert.Equal((hp, 1), (dragon.CurrentHp, All<XRBeamDragonController>().Length));
+        Assert.False(XRUIRoot.Instance.gameOver.victory.activeSelf || One<XRLevelGenerator>().moving);
+        Run("key F3", "wait 2.5");
+        var fresh = Assert.Single(All<XRBeamDragonController>()).GetComponent<XRMonster>();
+        Assert.StartsWith("RedDragon", fresh.name);
+        Assert.InRange(fresh.CurrentHp, 1, 9);
+    }
+
+    [Fact]
+    public void KillingEachMonsterWithGWinsTheGame()
+    {
+        Run("key F3");
+        for (int i = 0; i < 40 && !XRUIRoot.Instance.gameOver.victory.activeSelf; i++) Run("key G", "wait 1");
+        Assert.True(XRUIRoot.Instance.gameOver.victory.activeSelf);
+        Assert.False(XRUIRoot.Instance.gameOver.fail.activeSelf);
     }
 
     [Fact]
@@ -50,7 +76,7 @@ public class DragonSkillTests : Play
         float y = ogre.transform.position.y;
         Assert.Equal(3, y, 1);
         Run("key G");
-        Assert.Equal(5, ogre.GetComponent<XRMonster>().CurrentHp);
+        Assert.Equal(2, ogre.GetComponent<XRMonster>().CurrentHp);
         Run("key G", "wait 2.1");
         Assert.Equal(y - 10, ogre.transform.position.y, 3);
     }
@@ -76,7 +102,7 @@ public class DragonSkillTests : Play
         Vector3 toPlayer = Player.transform.position - ogre.position;
         toPlayer.y = 0;
         Assert.True(Angle(ogre.forward, toPlayer) < 1);
-        Assert.Equal(19, Player.CurrentHp);
+        Assert.Equal(14, Player.CurrentHp);
         Assert.NotNull(Named("MeleeFx(Clone)"));
     }
 
@@ -106,13 +132,14 @@ public class DragonSkillTests : Play
     [Fact]
     public void DamageZoneHurtsWhatIsInsideEachIntervalUntilItLeaves()
     {
-        Game.featureInterval = 1000;
-        Run("key F3", "wait 3.1");
-        var dragon = One<XRBeamDragonController>().GetComponent<XRMonster>();
-        Assert.Equal(9, dragon.CurrentHp);
-        dragon.transform.position = new Vector3(0, 50, 30);
-        Wait(2);
-        Assert.Equal(9, dragon.CurrentHp);
+        Only("Ogre");
+        Run("key F3", "wait 3.7");
+        var ogre = One<XRMonsterFeature>().GetComponent<XRMonster>();
+        Assert.Equal(10, ogre.CurrentHp);
+        Wait(0.4f);
+        Assert.Equal(7, ogre.CurrentHp);
+        Wait(1);
+        Assert.Equal(7, ogre.CurrentHp);
     }
 
     [Fact]
