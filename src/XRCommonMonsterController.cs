@@ -15,7 +15,7 @@ public class XRCommonMonsterController : XRMonsterController {
 	}
 
 	protected override void Update() {
-		if (isServer && tracking) {
+		if (isServer && tracking && target) {
 			if (!monster.OnSkill) {
 				Vector3 targetPosition = target.position - transform.position;
 				// Flattened so the monster turns only around its vertical axis.

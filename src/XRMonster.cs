@@ -242,7 +242,7 @@ public class XRMonster : XRDamageEntity
 		if(skillCoroutine != null)
 		{
 			StopCoroutine(skillCoroutine);
-			// onSkill is left as it is here, so a following unforced cast still waits on it.
+			onSkill = false;
 			CurrentStable = stable;
 		}
 	}

@@ -36,12 +36,12 @@ public class XRMonsterController : NetworkBehaviour {
 	 */
 	private void RandomNextSkill()
 	{
-		// r ranges from 0 to totalWeight - 1. With weights 100 and 50, r = 100 still picks the
-		// first, because the test is >=.
+		// r ranges from 0 to totalWeight - 1. With weights 100 and 50, r = 0..99 picks the first
+		// and r = 100..149 the second.
 		int r = Random.Range(0, totalWeight);
 		foreach(WeightedSkill s in skills)
 		{	
-			if(s.weight >= r)
+			if(r < s.weight)
 			{
 				nextSkill = s.name;
 				nextSkillTime = Time.time + s.interval;

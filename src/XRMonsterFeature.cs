@@ -19,7 +19,7 @@ public class XRMonsterFeature : XRGameFeature {
 
 	void MonsterDied(XRMonster m)
 	{
-		// Removing this component first stops FixedUpdate from moving the body while the death
+		// Removing this component first stops Update from moving the body while the death
 		// tween drops it 10 units over 2 seconds.
 		Destroy(this);
 		var tween = gameObject.AddComponent<TweenPosition>();
@@ -28,7 +28,7 @@ public class XRMonsterFeature : XRGameFeature {
 		tween.duration = 2;
 	}
 	
-	void FixedUpdate () {
+	void Update () {
 
 		if (!isServer)
 			return;

@@ -41,7 +41,7 @@ public class XRMovingMonsterFeature : XRGameFeature {
 		tween.duration = 1;
 	}
 	
-	void FixedUpdate () {
+	void Update () {
 
 		if (!isServer)
 			return;

@@ -116,6 +116,9 @@ public class DragonSkillTests : Play
         ogre.GetDamage(Hit(1, 1));
         Wait(0.5f);
         Assert.Equal(20, Player.CurrentHp);
+        Assert.False(ogre.OnSkill);
+        Wait(1.5f);
+        Assert.Equal(17, Player.CurrentHp);
     }
 
     [Fact]
