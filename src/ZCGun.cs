@@ -87,10 +87,10 @@ public class ZCGun : MonoBehaviour {
     public void Reload() {
         // A full magazine or a reload already in progress skips this call.
         if (reloading || bullets >= magazineSize) return;
-        reloading = true;
 
-        // With no spare ammo, reloading is set but reloadStart is not refreshed.
+        // With no spare ammo there is nothing to reload, so reloading stays off.
         if (spareBullets == 0) return;
+        reloading = true;
         reloadStart = Time.time;
         ShowReloadFx();
 

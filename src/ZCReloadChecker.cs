@@ -3,6 +3,7 @@ using UnityEngine;
 public class ZCReloadChecker : MonoBehaviour {
 	
 	float allowReset;	
+	SteamVR_TrackedController controller;
 	
 	void OnEnable()
 	{
@@ -10,8 +11,13 @@ public class ZCReloadChecker : MonoBehaviour {
 		// game does not restart it.
 		allowReset = Time.time + 2f;
 
-		var controller = FindObjectOfType<SteamVR_TrackedController>();
+		controller = FindObjectOfType<SteamVR_TrackedController>();
 		controller.TriggerClicked += ZCReloadChecker_TriggerClicked;
+	}
+
+	void OnDisable()
+	{
+		controller.TriggerClicked -= ZCReloadChecker_TriggerClicked;
 	}
 
 	void ZCReloadChecker_TriggerClicked (object sender, ClickedEventArgs e)
