@@ -86,6 +86,7 @@ public class DRGameController : XRGameController
         XRGameFeature.OnFeaturePassed = FeaturePassed;
         featurePaused=false;
         featuring=false;
+        CancelInvoke("NextDragon");
         level.moving=true;
         if(currentDragon)
             Destroy(currentDragon);
@@ -136,6 +137,7 @@ public class DRGameController : XRGameController
     protected override IEnumerator OnGameOver()
     {
         level.moving = false;
+        CancelInvoke("NextDragon");
         gameOver=true;
         Started=false;
         yield return new WaitForSeconds(1);

@@ -135,4 +135,20 @@ public class DragonGameTests : Play
         Wait(1.1f);
         Assert.Empty(All<XRGameFeature>());
     }
+
+    [Fact]
+    public void NoNextDragonComesAfterADefeatOrARestartBetweenDragons()
+    {
+        Run("key F3", "wait 1");
+        One<XRBeamDragonController>().GetComponent<XRMonster>().GetDamage(Hit(100));
+        Player.GetDamage(Hit(100));
+        Wait(6);
+        Assert.Empty(All<XRBeamDragonController>());
+        Assert.False(Level.moving);
+        Run("key F3", "wait 1");
+        One<XRBeamDragonController>().GetComponent<XRMonster>().GetDamage(Hit(100));
+        Run("wait 1", "key F3");
+        Wait(6);
+        Assert.StartsWith("RedDragon", Assert.Single(All<XRBeamDragonController>()).name);
+    }
 }
