@@ -1,5 +1,4 @@
 using UnityEngine;
-using System.Runtime.InteropServices;
 using UnityEngine.Networking;
 
 /// <summary>
@@ -106,7 +105,6 @@ public class ZCSpawnContainer : ZCZombie {
 		{
 			return eyeHeight;
 		}
-		[param: In]
 		set
 		{
 			// Dirty bit 1 marks eyeHeight for the next delta update.
@@ -116,29 +114,29 @@ public class ZCSpawnContainer : ZCZombie {
 
 	public override bool OnSerialize(NetworkWriter writer, bool forceAll)
 	{
-		bool flag = base.OnSerialize(writer, forceAll);
+		bool baseWritten = base.OnSerialize(writer, forceAll);
 		if (forceAll)
 		{
 			writer.Write( eyeHeight );
 			return true;
 		}
-		bool flag2 = false;
+		bool dirtyBitsWritten = false;
 		// Bit 1 must match the bit set in NetworkeyeHeight and read in OnDeserialize.
 		if ((base.syncVarDirtyBits & 1U) != 0U)
 		{
-			if (!flag2)
+			if (!dirtyBitsWritten)
 			{
 				writer.WritePackedUInt32( base.syncVarDirtyBits );
-				flag2 = true;
+				dirtyBitsWritten = true;
 			}
 			writer.Write( eyeHeight );
 		}
-		if (!flag2)
+		if (!dirtyBitsWritten)
 		{
 			// The dirty mask is always written so the reader can always read it.
 			writer.WritePackedUInt32( base.syncVarDirtyBits );
 		}
-		return flag2 || flag;
+		return dirtyBitsWritten || baseWritten;
 	}
 
 	public override void OnDeserialize(NetworkReader reader, bool initialState)
@@ -149,8 +147,8 @@ public class ZCSpawnContainer : ZCZombie {
 			eyeHeight = reader.ReadSingle();
 			return;
 		}
-		int num = (int)reader.ReadPackedUInt32();
-		if ((num & 1) != 0)
+		int dirtyBits = (int)reader.ReadPackedUInt32();
+		if ((dirtyBits & 1) != 0)
 		{
 			eyeHeight = reader.ReadSingle();
 		}

@@ -77,8 +77,7 @@ public class ZCbatmove:ZCZombie {
 	public override bool OnSerialize (NetworkWriter writer, bool forceAll)
 	{
 		// Adds no state of its own, so the dirty flag is just the base result.
-		bool a = false, b = base.OnSerialize(writer, forceAll);
-		return a|b;
+		return base.OnSerialize(writer, forceAll);
 	}
 	
 	public override void OnDeserialize (NetworkReader reader, bool initialState)

@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.Networking;
 namespace Unity
 {
-    [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto,CharSet = System.Runtime.InteropServices.CharSet.Auto)]
     public class GeneratedNetworkCode
     {
         public static XPAvatarPoseMapper.PoseJoint _ReadPoseJoint_XPAvatarPoseMapper(NetworkReader reader)
@@ -14,15 +13,15 @@ namespace Unity
         
         public static XPAvatarPoseMapper.PoseJoint[] _ReadArrayPoseJoint_None(NetworkReader reader)
         {
-            ushort num = reader.ReadUInt16();
-            if (num == 0)
+            ushort count = reader.ReadUInt16();
+            if (count == 0)
             {
                 return new XPAvatarPoseMapper.PoseJoint[0];
             }
-            XPAvatarPoseMapper.PoseJoint[] array = new XPAvatarPoseMapper.PoseJoint[(int)num];
-            for (int i = 0; i < (int)num; i++)
+            XPAvatarPoseMapper.PoseJoint[] array = new XPAvatarPoseMapper.PoseJoint[count];
+            for (int i = 0; i < count; i++)
             {
-                array[i] = GeneratedNetworkCode._ReadPoseJoint_XPAvatarPoseMapper(reader);
+                array[i] = _ReadPoseJoint_XPAvatarPoseMapper(reader);
             }
             return array;
         }
@@ -31,7 +30,7 @@ namespace Unity
         {
             // Wire order is time, then a ushort joint count, then each joint; reads must keep this
             // order.
-            return new XPAvatarPoseMapper.PoseFrame(){time = reader.ReadSingle(), joints = GeneratedNetworkCode._ReadArrayPoseJoint_None(reader)};
+            return new XPAvatarPoseMapper.PoseFrame(){time = reader.ReadSingle(), joints = _ReadArrayPoseJoint_None(reader)};
         }
         
         public static void _WritePoseJoint_XPAvatarPoseMapper(NetworkWriter writer, XPAvatarPoseMapper.PoseJoint value)
@@ -49,20 +48,20 @@ namespace Unity
                 writer.Write((ushort)0);
                 return;
             }
-            ushort num = (ushort)value.Length;
-            writer.Write(num);
-            ushort num2 = 0;
-            while ((int)num2 < value.Length)
+            ushort count = (ushort)value.Length;
+            writer.Write(count);
+            ushort index = 0;
+            while (index < value.Length)
             {
-                GeneratedNetworkCode._WritePoseJoint_XPAvatarPoseMapper(writer, value[(int)num2]);
-                num2 += 1;
+                _WritePoseJoint_XPAvatarPoseMapper(writer, value[index]);
+                index += 1;
             }
         }
         
         public static void _WritePoseFrame_XPAvatarPoseMapper(NetworkWriter writer, XPAvatarPoseMapper.PoseFrame value)
         {
             writer.Write(value.time);
-            GeneratedNetworkCode._WriteArrayPoseJoint_None(writer, value.joints);
+            _WriteArrayPoseJoint_None(writer, value.joints);
         }
     }
 }
