@@ -232,7 +232,7 @@ public class DRGameController : XRGameController
     }
     IEnumerator RemoveFeature(GameObject feature, float time)
     {
-        yield return new WaitForSeconds(5);
+        yield return new WaitForSeconds(time);
         if (generatedFeatures.ContainsKey(feature))
         {
             generatedFeatures.Remove(feature);

@@ -137,8 +137,7 @@ public class SVControlHost : MonoBehaviour {
     }
 
     public void DoReadStream(IAsyncResult ar) {
-        var robj = ar.AsyncState;
-        var data = robj as NetworkStream;
+        var data = ar.AsyncState as NetworkStream;
         var bytesRead = data.EndRead(ar);
         for (int i = 0; i < bytesRead; ++i) {
             receivedBytes.Enqueue(buffer[i]);

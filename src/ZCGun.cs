@@ -38,10 +38,10 @@ public class ZCGun : MonoBehaviour {
 
     public void ShowFx() {
         if (fx) {
-            var space = Instantiate(fx);
-            space.transform.parent = fxPos;
-            space.transform.localPosition = Vector3.zero;
-            space.transform.localEulerAngles = Vector3.zero;
+            var fxObj = Instantiate(fx);
+            fxObj.transform.parent = fxPos;
+            fxObj.transform.localPosition = Vector3.zero;
+            fxObj.transform.localEulerAngles = Vector3.zero;
         }
         AudioSource.PlayClipAtPoint(sound, fxPos.position);
     }

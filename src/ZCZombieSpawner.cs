@@ -46,7 +46,7 @@ public class ZCZombieSpawner : XRGameController {
 
     void OnEnable()
     {
-        bool r = Steamworks.SteamAPI.Init();
+        Steamworks.SteamAPI.Init();
     }
 
     void OnApplicationQuit()
